@@ -52,8 +52,11 @@ namespace UnityEngine
             for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--) Step();
         }
 
-        /// <summary>One frame: Start, FixedUpdate and physics, Update, coroutines and Invokes, LateUpdate, gizmos, destroys, scene load.</summary>
-        public static void Step()
+        /// <summary>
+        /// One frame: Start, FixedUpdate and physics, Update (then the host's input, as a tap), coroutines
+        /// and Invokes, LateUpdate, gizmos, destroys, scene load.
+        /// </summary>
+        public static void Step(Action input = null)
         {
             frame++;
             foreach (var c in Live<MonoBehaviour>().Where(c => c.live && !c.started).ToArray())
@@ -68,6 +71,7 @@ namespace UnityEngine
                 Physics();
             }
             SendAll("Update");
+            input?.Invoke();
             foreach (var r in coroutines.ToArray()) if (r.Due()) r.Advance();
             coroutines.RemoveAll(r => r.done);
             foreach (var i in invokes.Where(i => Time.time + 1e-4f >= i.at).ToArray())

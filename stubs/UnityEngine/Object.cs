@@ -70,7 +70,8 @@ namespace UnityEngine
         {
             this.name = name;
             Engine.objects.Add(this);
-            transform = AddComponent<Transform>();
+            transform = new Transform { gameObject = this };
+            components.Add(transform);
         }
 
         internal GameObject(string path, Func<GameObject> builder)
