@@ -345,7 +345,7 @@ public class GameManager: SingeltonBase<GameManager>
 		
 	public void AddTime( float time ) 
 	{
-
+		FindObjectOfType<HUDMenuEventListner>(true).time += time;
 	}
 
 	public static bool ShowVideoAdToUser()
@@ -473,6 +473,7 @@ public class GameManager: SingeltonBase<GameManager>
                             FindObjectOfType<LevelPrefs>().ActivateHint();
                             FindObjectOfType<FollowCar>().isactive = true;                            
                             SingeltonBase<SubMenusManager>.Instance.EnableHud();
+                            ChangeState(GameManager.GameState.GAMEPLAY);
                             UserPrefs.Save();
                             break;
 

@@ -461,6 +461,8 @@ public class HUDMenuEventListner : MonoBehaviour {
         btnhazardOn.SetActive(WheelControllerGenericNew.curStatus.isHazard);
         btnhazardOff.SetActive(!WheelControllerGenericNew.curStatus.isHazard);
         target.GetComponent<VehicleVisuals>().SetHazardIndicators(WheelControllerGenericNew.curStatus.isHazard);
+        if (WheelControllerGenericNew.curStatus.isHazard)
+            StartCoroutine(hazardson());
     }
 
     /// <summary>
@@ -532,6 +534,11 @@ public class HUDMenuEventListner : MonoBehaviour {
         btnleftIndiOn.SetActive(leftindi);
         btnleftIndiOff.SetActive(!leftindi);
         target.GetComponent<VehicleVisuals>().SetLeftIndicator(leftindi);
+        if (leftindi)
+        {
+            StartCoroutine(indiLefton());
+            StartCoroutine(leftIndiOn());
+        }
     }
 
     public void onClickRightIndi()
@@ -562,6 +569,11 @@ public class HUDMenuEventListner : MonoBehaviour {
         btnrightIndiOn.SetActive(rightindi);
         btnrightIndiOff.SetActive(!rightindi);
         target.GetComponent<VehicleVisuals>().SetRightIndicator(rightindi);
+        if (rightindi)
+        {
+            StartCoroutine(indirighton());
+            StartCoroutine(rightIndiOn());
+        }
     }
 
     /// <summary>

@@ -109,6 +109,7 @@ public class LevelCompleteMenuLocalize : MonoBehaviour
             penalties.text = "60";
         }
         timeBonusCash.text = UserPrefs.timeBonus.ToString ();
+        playAnimationOnLabels();
         // Total is the reward plus the time bonus, e.g. 100 + 25 shows 125; the same sum is
         // credited below.
         totalCash.text = (Constants.LEVELCOMPLETEREWARD[UserPrefs.starsAgainstLevel[UserPrefs.currentLevel-1]-1] + UserPrefs.timeBonus).ToString();

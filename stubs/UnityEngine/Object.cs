@@ -45,6 +45,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
 
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
+            (includeInactive ? Engine.objects.ToArray().SelectMany(o => o.GetComponents<T>()) : Engine.Live<T>()).FirstOrDefault();
+
         public static Object FindObjectOfType(Type type) => Engine.Live<Component>().FirstOrDefault(type.IsInstanceOfType);
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.Live<T>().ToArray();
