@@ -30,20 +30,45 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, wait and static value of the game, as a new start of the player does.</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); touching.Clear(); Scenes.Clear();
             sceneToLoad = null; built = null; frame = 0;
             Time.time = 0; Time.timeScale = 1;
             Input.acceleration = Vector3.zero; Input.deviceOrientation = DeviceOrientation.Unknown;
             PlayerPrefs.Reload();
-            var engine = typeof(Engine).Assembly;
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == engine.GetName().Name)))
-                foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                {
-                    foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    type.TypeInitializer?.Invoke(null, null);
-                }
+            if (initialStatics == null)
+            {
+                initialStatics = GameTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                    .ToDictionary(f => f, f => Copy(f.GetValue(null)));
+            }
+            foreach (var field in initialStatics) field.Key.SetValue(null, Copy(field.Value));
+        }
+
+        /// <summary>The game's static values as they stood at the first reset, which a new start of the player has.</summary>
+        static Dictionary<FieldInfo, object> initialStatics;
+
+        static object Copy(object value) => value is Array array ? array.Clone() : value;
+
+        /// <summary>The types of the assemblies built against the engine: the game's and the host's.</summary>
+        internal static IEnumerable<Type> GameTypes()
+        {
+            var found = new Dictionary<string, Assembly>();
+            void Visit(Assembly assembly)
+            {
+                if (found.ContainsKey(assembly.FullName) || !assembly.GetReferencedAssemblies().Any(r => r.Name == typeof(Engine).Assembly.GetName().Name))
+                    return;
+                found[assembly.FullName] = assembly;
+                foreach (var reference in assembly.GetReferencedAssemblies())
+                    Visit(Assembly.Load(reference));
+            }
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies()) Visit(assembly);
+            return found.Values.SelectMany(a => a.GetTypes());
         }
 
         /// <summary>Runs whole frames for the given seconds of real time.</summary>
@@ -332,8 +357,7 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            prefabs ??= AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(a => a.GetTypes())
+            prefabs ??= Engine.GameTypes()
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(m => m.IsDefined(typeof(ResourcePathAttribute)))
                 .ToDictionary(m => m.GetCustomAttribute<ResourcePathAttribute>().path);
