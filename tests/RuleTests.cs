@@ -48,6 +48,9 @@ public class RuleTests : GameTest
         Tap(() => Wheels.levelCompleted(0));
         Engine.Step();
         LevelCompleteMenuLocalize menu = Find<LevelCompleteMenuLocalize>();
+        Assert.True(menu.levelCompleteCash.transform.position.x > 5);
+        Wait(0.6f);
+        Assert.Equal(0, menu.levelCompleteCash.transform.position.x, 3);
         Assert.Equal(24, UserPrefs.unlockLevelsArrays[0]);
         Assert.Equal("60", menu.penalties.text);
         Assert.True(menu.homebtn2.activeSelf && !menu.nextBtn.activeSelf && !menu.homeBtn1.activeSelf);
