@@ -85,15 +85,15 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = clip;
             if (clip) Debug.Log("sound: " + clip.name);
         }
 
-        public void Stop() => isPlaying = false;
+        /// <summary>Stops the clip and the one-shots; nothing plays here.</summary>
+        public void Stop()
+        {
+        }
 
         public void PlayOneShot(AudioClip oneShot)
         {

@@ -135,8 +135,6 @@ namespace UnityEngine
 
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-        public string tag => gameObject.tag;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
