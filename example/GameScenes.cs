@@ -21,6 +21,7 @@ public static class GameScenes
         GameManager.Instance.ChangeState(GameManager.GameState.LOADING);
         MenuManager.Instance.StartCoroutine(MenuManager.Instance.LoadScene(1f));
         Engine.Run(1f);
+        Engine.Step();
     }
 
     static void GamePlay()

@@ -28,8 +28,8 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#"))
+            line = line.Split('#')[0].Trim();
+            if (line.Length == 0)
                 continue;
             Console.WriteLine("> " + line);
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

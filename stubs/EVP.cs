@@ -59,7 +59,7 @@ namespace EVP
         }
     }
 
-    /// <summary>Shows or hides the car's lights and wipers, and knows the camera's view.</summary>
+    /// <summary>Shows or hides the car's lights and wipers (one indicator side at a time), and knows the camera's view.</summary>
     public class VehicleVisuals : MonoBehaviour
     {
         public GameObject wipers, hazardLights, headLights, highBeams, leftIndicator, rightIndicator;
@@ -97,11 +97,13 @@ namespace EVP
         public void SetLeftIndicator(bool on)
         {
             leftIndicator.SetActive(on);
+            rightIndicator.SetActive(rightIndicator.activeSelf && !on);
         }
 
         public void SetRightIndicator(bool on)
         {
             rightIndicator.SetActive(on);
+            leftIndicator.SetActive(leftIndicator.activeSelf && !on);
         }
     }
 

@@ -35,7 +35,6 @@ public abstract class GameTest
         UserPrefs.currentLevel = level;
         UserPrefs.isTutorialShown = tutorialSeen;
         GameScenes.Start();
-        Engine.Step();
     }
 
     protected static void Wait(float seconds) => Engine.Run(seconds);

@@ -112,6 +112,9 @@ public class JobTests : GameTest
         Assert.True(Hud.speedometer.activeSelf);
         Tap(Hud.onClickFwdDrive);
         Assert.True(Hud.btnRwdDrive.activeSelf && !Hud.btnFwdDrive.activeSelf);
+        Tap(Hud.onClickLeftIndi);
+        Tap(Hud.onClickRightIndi);
+        Assert.True(visuals.rightIndicator.activeSelf && !visuals.leftIndicator.activeSelf);
     }
 
     [Fact]
