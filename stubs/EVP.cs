@@ -97,13 +97,15 @@ namespace EVP
         public void SetLeftIndicator(bool on)
         {
             leftIndicator.SetActive(on);
-            rightIndicator.SetActive(rightIndicator.activeSelf && !on);
+            if (on)
+                rightIndicator.SetActive(false);
         }
 
         public void SetRightIndicator(bool on)
         {
             rightIndicator.SetActive(on);
-            leftIndicator.SetActive(leftIndicator.activeSelf && !on);
+            if (on)
+                leftIndicator.SetActive(false);
         }
     }
 
