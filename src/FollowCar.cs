@@ -49,19 +49,19 @@ public class FollowCar : MonoBehaviour
                     lookwp = waypoints;
                 }
                 transform.LookAt(lookwp.position);
-                // The checks run inside the loop, so they use the nearest waypoint found so far.
-                // localRotation.y is a quaternion component, not degrees.
-                if (dist<3)
-                {
-                    isactive = false;
-                    rnd.enabled = false;
+            }
+            // The checks run after the loop, so they use the nearest waypoint.
+            // localRotation.y is a quaternion component, not degrees.
+            if (dist<3)
+            {
+                isactive = false;
+                rnd.enabled = false;
 
-                }
-                else if (dist <= 6 && transform.localRotation.y < 0.2 && transform.localRotation.y > -0.2f)
-                {
-                    isactive = false;
-                    rnd.enabled = false;
-                }
+            }
+            else if (dist <= 6 && transform.localRotation.y < 0.2 && transform.localRotation.y > -0.2f)
+            {
+                isactive = false;
+                rnd.enabled = false;
             }
         }
     }

@@ -130,7 +130,7 @@ public class HUDMenuEventListner : MonoBehaviour {
         
 
         // currentLevel is 1-based, so level 1 reads column 0.
-        time = Constants.timePerLevel[0, UserPrefs.currentLevel - 1];
+        time = Constants.timePerLevel[UserPrefs.currentEpisode - 1, UserPrefs.currentLevel - 1];
 
         SingeltonBase<GAManager>.Instance.LogProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, "LevelStart",
                 "Episode" + UserPrefs.currentEpisode, "Level" + UserPrefs.currentLevel, 0);
@@ -630,7 +630,7 @@ public class HUDMenuEventListner : MonoBehaviour {
 
     public void onReleaseAccelerateForward()
             {
-        if (WheelControllerGenericNew.curStatus.engine)
+        if (WheelControllerGenericNew.curStatus.engine || isAccel)
         {
             if (soundChanged == true)
             {
@@ -668,7 +668,7 @@ public class HUDMenuEventListner : MonoBehaviour {
 
     public void onReleaseBrake()
     {
-        if (WheelControllerGenericNew.curStatus.engine)
+        if (WheelControllerGenericNew.curStatus.engine || isReverse)
         {
             if (soundChanged == true)
             {

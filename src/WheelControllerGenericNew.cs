@@ -281,12 +281,12 @@ public class WheelControllerGenericNew : MonoBehaviour
             {
                 UserPrefs.unlockLevelsArrays[UserPrefs.currentEpisode - 1] += 1;
             }
-            else if (UserPrefs.currentEpisode < 1)
+            else if (UserPrefs.currentEpisode < UserPrefs.episodeUnlockArray.Length)
             {
                 UserPrefs.currentEpisode++;
                 UserPrefs.episodeUnlockArray[UserPrefs.currentEpisode - 1] = true;
                 UserPrefs.isNewEpisodeUnlocked = true;
-                UserPrefs.unlockedEpisodeNumber = UserPrefs.currentEpisode + 1;
+                UserPrefs.unlockedEpisodeNumber = UserPrefs.currentEpisode;
             }
         }
 
@@ -342,8 +342,9 @@ public class WheelControllerGenericNew : MonoBehaviour
     {
         // Clearing isLevelFinished lets the zones end the level again. Integer division halves the
         // hits, e.g. 7 becomes 3.
-        hud.time = Constants.timePerLevel[0, UserPrefs.currentLevel - 1];
+        hud.time = Constants.timePerLevel[UserPrefs.currentEpisode - 1, UserPrefs.currentLevel - 1];
         isLevelFinished = false;
+        addPhysics();
         GameManager.Instance.ChangeState(GameManager.GameState.GAMEPLAY);
         NumberOfHits /= 2;
         // The HUD comes back 0.2 s after the state change.

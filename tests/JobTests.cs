@@ -35,16 +35,29 @@ public class JobTests : GameTest
     public void PedalsEngineBrakeAndSteeringMoveTheCar()
     {
         Start();
+        AudioSource music = GameObject.Find("SoundManager").GetComponent<AudioSource>();
+        float volume = music.volume;
         Hud.steeringWheel.wheelAngle = 200;
-        Drive(2);
+        Tap(() => Hud.onPressAccelerateForward(true));
+        Wait(2);
         Assert.True(Car.speed > 3 && Car.transform.position.z > 1 && Car.transform.position.x > 1);
+        // A pedal let go while the engine is off is let go.
         Tap(Hud.onClickEngine);
+        Tap(Hud.onReleaseAccelerateForward);
         Wait(1);
         Assert.Equal(0, Car.speed);
         Tap(Hud.onClickEngine);
+        Wait(1);
+        Assert.Equal((0f, volume), (Car.speed, music.volume));
         Tap(() => Hud.onPressBrake(true));
         Wait(1);
         Assert.True(Car.speed < -1);
+        Tap(Hud.onClickEngine);
+        Tap(Hud.onReleaseBrake);
+        Wait(1);
+        Tap(Hud.onClickEngine);
+        Wait(1);
+        Assert.Equal((0f, volume), (Car.speed, music.volume));
 
         UserPrefs.accelerometerFactor = 2;
         Hud.changecontrols();
@@ -329,7 +342,7 @@ public class JobTests : GameTest
         Tap(() => UnityAdsHelper.ShowAd("rewardedVideo"));
         Wait(0.3f);
         Assert.Equal(GameState.GAMEPLAY, State);
-        Assert.True(Hud.gameObject.activeSelf && Hud.time > 59);
+        Assert.True(Hud.gameObject.activeSelf && Hud.time > 59 && !Car.GetComponent<Rigidbody>().isKinematic);
         Assert.False(WheelControllerGenericNew.isLevelFinished);
     }
 
