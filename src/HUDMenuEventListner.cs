@@ -478,7 +478,7 @@ public class HUDMenuEventListner : MonoBehaviour {
             lightsposition = 1;
         }
         lights[lightsposition - 1].SetActive(true);
-        target.GetComponent<VehicleVisuals>().EnableHeadLights(lightsposition > 1 ? true : false, lightsposition);
+        target.GetComponent<VehicleVisuals>().EnableHeadLights(lightsposition > 1, lightsposition);
     }
 
     public void onClickSeatBelt()
@@ -857,7 +857,7 @@ public class HUDMenuEventListner : MonoBehaviour {
      {
          yield return new WaitForSeconds(0.5f);
          if (WheelControllerGenericNew.curStatus.seatbelt == false)
-             seatbeltTween.enabled = true; ;
+             seatbeltTween.enabled = true;
      }
 
      private IEnumerator leftIndi_Tutorial()
@@ -953,7 +953,7 @@ public class HUDMenuEventListner : MonoBehaviour {
     /// </summary>
     void ini_Status()
      {
-         org = new Vector3(msgPanel.transform.localPosition.x, msgPanel.transform.localPosition.y, msgPanel.transform.localPosition.z);
+         org = msgPanel.transform.localPosition;
 
          leftindi = false;
          rightindi = false;

@@ -146,7 +146,7 @@ public class WheelControllerGenericNew : MonoBehaviour
         // "ParkingLot_Complete".
         if (collisionInfo.gameObject.name.Contains("ParkingLot_"))
         {
-            switch (collisionInfo.gameObject.name.Split(new char[] { '_' })[1])
+            switch (collisionInfo.gameObject.name.Split('_')[1])
             {
                 case "Complete":
                     IsComplete = false;
@@ -161,7 +161,7 @@ public class WheelControllerGenericNew : MonoBehaviour
         {
             if (collisionInfo.gameObject.name.Contains("ParkingLot_"))
             {
-                switch (collisionInfo.gameObject.name.Split(new char[] { '_' })[1])
+                switch (collisionInfo.gameObject.name.Split('_')[1])
                 {
                     case "Complete":
                         // Entering accepts speeds up to 2 and finishes after 0.5 s. Staying
@@ -202,7 +202,7 @@ public class WheelControllerGenericNew : MonoBehaviour
         {
             if (collisionInfo.gameObject.name.Contains("ParkingLot_"))
             {
-                switch (collisionInfo.gameObject.name.Split(new char[] { '_' })[1])
+                switch (collisionInfo.gameObject.name.Split('_')[1])
                 {
                     case "Complete":
                         if (!velMatch)
