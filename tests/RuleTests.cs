@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameManager;
 
-/// <summary>The rules and branches that the jobs rest on.</summary>
+/// <summary>The rules and branches that the gameplay rests on.</summary>
 public class RuleTests : GameTest
 {
     static WheelControllerGenericNew Wheels => Car.GetComponent<WheelControllerGenericNew>();

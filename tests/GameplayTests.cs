@@ -5,8 +5,8 @@ using Xunit;
 using static GameManager;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job of the game, from the start.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing that the game does, from the start.</summary>
+public class GameplayTests : GameTest
 {
     [Fact]
     public void StartingALevelActivatesItAndPutsTheCarAtItsStart()
@@ -75,7 +75,7 @@ public class JobTests : GameTest
         Tap(() => Hud.onPressBrake(true));
         Wait(1);
         Assert.Equal("R", Hud.gearLabel.text);
-        Assert.Equal(((int)(-Car.speed * 2.6f)).ToString(), Hud.speedLabel.text);
+        Assert.Equal(((int)(-Car.speed * HUDMenuEventListner.SpeedMultiplier)).ToString(), Hud.speedLabel.text);
         Assert.True(Car.speed < -1 && int.Parse(Hud.rpmLabel.text) > 2000);
         Tap(Hud.onReleaseBrake);
         Tap(Hud.onClickEngine);
@@ -444,7 +444,7 @@ public class JobTests : GameTest
         Tap(() => Game.ChangeState(GameState.FREECOINS));
         Tap(() => UnityAdsHelper.ShowAd("rewardedVideo"));
         Wait(0.1f);
-        Assert.Equal(500, UserPrefs.totalCoins);
+        Assert.Equal(Constants.rewardedCashAmount, UserPrefs.totalCoins);
         Assert.False(ShowVideoAdToUser());
         UserPrefs.adLastTime = System.DateTime.Now.AddMinutes(-4).ToBinary().ToString();
         Assert.True(ShowVideoAdToUser());
